@@ -69,7 +69,8 @@ public enum eBoardType
 	board1,
 	board2,
 	board3,
-	max
+	max,
+	BoardType_6 = board0
 }
 
 public enum eCharacterType
@@ -79,7 +80,8 @@ public enum eCharacterType
 	character2,
 	character3,
 	character4,
-	max	
+	max,
+	CharacterType_1 = character1
 }
 
 public enum ePowerUpType 
@@ -106,6 +108,8 @@ public enum eSurpriseType
 public enum eInputMode
 {
 	gestures,
+	swipe = gestures,
+	Sensor = gestures,
 	buttons
 }
 
@@ -113,7 +117,8 @@ public enum eSkinType {
     skin0 ,
     skin1 ,
     skin2 ,
-    max
+    max,
+    SkinType_1 = skin0
 }
 
 public static class cControls  {

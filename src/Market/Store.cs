@@ -170,7 +170,7 @@ namespace Market
             {
                 listener.StockDecrease(product, quantity);
             }
-            if (product.Quantity <= 0 && IsEquipped(product))
+            if (product.Quantity <= 0 && product.Equipped)
             {
                 Unequip(product);
             }

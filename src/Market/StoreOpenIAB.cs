@@ -15,12 +15,12 @@ namespace Market
             get{return m_marketKey;}
             set{m_marketKey=value;}
         }
-        private void OnEnabled()
+        private void OnEnable()
         {
             OpenIABEventManager.purchaseSucceededEvent += IAP_PurchaseSucceded;
             OpenIABEventManager.purchaseFailedEvent += IAP_PurchaseFailed;
         }
-        private void OnDisabled()
+        private void OnDisable()
         {
             OpenIABEventManager.purchaseSucceededEvent -= IAP_PurchaseSucceded;
             OpenIABEventManager.purchaseFailedEvent -= IAP_PurchaseFailed;

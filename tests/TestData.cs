@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The engine stand-in is one static scene, so tests run one at a time, each on a new data folder.
+public static class TestData
+{
+    public static string NewFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    public static void ResetHost()
+    {
+        Host.Reset(NewFolder(), 1);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Host.Frame(1f / 60f);
+        }
+    }
+}
