@@ -36,7 +36,7 @@ public class CoinPool : MonoBehaviour {
 		CoinController _coin = ((GameObject)GameObject.Instantiate(coinPrefab, Vector3.zero, Quaternion.identity)).GetComponent<CoinController>();
 		_coins.Add(_coin);
 		_coin.Active = false;
-		_coin.transform.parent = this.transform;
+		_coin.transform.parent = this.GetComponent<ObjetcSpawner>().Coins.transform;
 		return _coin;
 	}
 	

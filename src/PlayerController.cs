@@ -369,7 +369,7 @@ public class PlayerController : MonoBehaviour
             if (_lose)
             {
                 // After losing, forward speed pulls the runner back toward _targetPositionZ (set 2
-                // units behind a front hit). At 0.5 units past it the speed is -5.
+                // units behind a front or side hit). At 0.5 units past it the speed is -5.
                 _forwardSpeed = -10 * (transform.position.z - _targetPositionZ);
                 _lateralSpeed = runSpeed;
             }
@@ -628,10 +628,6 @@ public class PlayerController : MonoBehaviour
         {
             checkCollectableCollision();
             checkFrontCollision();
-            if (FrontCollided)
-            {
-                _targetPositionZ = transform.position.z - 2;
-            }
             // A side hit is reported for one frame only, then cleared, so one obstacle does not
             // trigger returnPositionX on back-to-back frames.
             if (SideCollided)
@@ -641,6 +637,10 @@ public class PlayerController : MonoBehaviour
             else
             {
                 SideCollided = checkSideCollision();
+            }
+            if (FrontCollided || SideCollided)
+            {
+                _targetPositionZ = transform.position.z - 2;
             }
             checkUpCollision();
 

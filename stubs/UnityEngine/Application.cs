@@ -64,7 +64,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Save()
+        internal static void Save()
         {
             List<string> lines = new List<string>();
             foreach (KeyValuePair<string, int> pair in _values)

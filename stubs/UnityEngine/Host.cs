@@ -102,7 +102,8 @@ namespace UnityEngine
         }
 
         // One frame of the given step: Starts, Updates, contacts, LateUpdates, Invokes, destroys,
-        // then a pending level load. After a Quit every object is destroyed.
+        // then a pending level load. After a Quit every object is destroyed and PlayerPrefs are
+        // written, as Unity does on quitting.
         public static void Frame(float step)
         {
             Time._step = step;
@@ -120,6 +121,7 @@ namespace UnityEngine
             if (QuitRequested)
             {
                 Scene.DestroyScene(true);
+                PlayerPrefs.Save();
             }
         }
 
