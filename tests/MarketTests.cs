@@ -8,32 +8,10 @@ using Xunit;
 
 public class MarketTests
 {
-    private class Listener : IStoreListener
-    {
-        public readonly List<string> Calls = new List<string>();
-        public Action<ITransaction> OnBegin;
-
-        public void TransactionBegin(ITransaction transaction)
-        {
-            Calls.Add("Begin");
-            if (OnBegin != null)
-            {
-                OnBegin(transaction);
-            }
-        }
-        public void TransactionEnd(ITransaction transaction) { Calls.Add("End"); }
-        public void TransactionSuccess(ITransaction transaction) { Calls.Add("Success"); }
-        public void TransactionFail(ITransaction transaction) { Calls.Add("Fail"); }
-        public void ProductEquipped(Product product) { Calls.Add("Equipped " + product.Id); }
-        public void ProductUnequipped(Product product) { Calls.Add("Unequipped " + product.Id); }
-        public void StockIncrease(Product product, float quantity) { Calls.Add("+" + quantity + " " + product.Id); }
-        public void StockDecrease(Product product, float quantity) { Calls.Add("-" + quantity + " " + product.Id); }
-    }
-
     private readonly Store _store;
     private readonly Currency _coin = new Currency("coin", 10, "Coin");
     private readonly Product _sword = new Product("sword", "", "Sword", "", 0);
-    private readonly Listener _listener = new Listener();
+    private readonly MarketListener _listener = new MarketListener();
 
     public MarketTests()
     {

@@ -1,11 +1,61 @@
 using System;
 using System.Collections.Generic;
+using Market;
 using UnityEngine;
 using Xunit;
 
-// Starts the game as the example does, and reads the screen.
-public abstract class Play
+public static class Hierarchy
 {
+    // The first component of that type under the root, on a child of that name if one is given.
+    public static T ChildComponent<T>(this Component root, string name = null) where T : Component
+    {
+        foreach (Transform child in root.transform)
+        {
+            T found = child.GetComponent<T>();
+            if (found == null || (name != null && child.name != name))
+            {
+                found = child.ChildComponent<T>(name);
+            }
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+}
+
+// Records the store's calls to its listeners; OnBegin runs as a transaction begins.
+public class MarketListener : IStoreListener
+{
+    public readonly List<string> Calls = new List<string>();
+    public Action<ITransaction> OnBegin;
+
+    public void TransactionBegin(ITransaction transaction)
+    {
+        Calls.Add("Begin");
+        if (OnBegin != null)
+        {
+            OnBegin(transaction);
+        }
+    }
+    public void TransactionEnd(ITransaction transaction) { Calls.Add("End"); }
+    public void TransactionSuccess(ITransaction transaction) { Calls.Add("Success"); }
+    public void TransactionFail(ITransaction transaction) { Calls.Add("Fail"); }
+    public void ProductEquipped(Product product) { Calls.Add("Equipped " + product.Id); }
+    public void ProductUnequipped(Product product) { Calls.Add("Unequipped " + product.Id); }
+    public void StockIncrease(Product product, float quantity) { Calls.Add("+" + quantity + " " + product.Id); }
+    public void StockDecrease(Product product, float quantity) { Calls.Add("-" + quantity + " " + product.Id); }
+}
+
+// Starts the game as the example does, and reads the screen. No script may throw.
+public abstract class Play : IDisposable
+{
+    public void Dispose()
+    {
+        Assert.Empty(Host.Exceptions);
+    }
+
     protected Play()
     {
         GameScenes.Start(TestData.NewFolder(), false);

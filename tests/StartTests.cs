@@ -26,7 +26,6 @@ public class StartTests : Play
         Assert.Equal(eCharacterState.Wait, Controller.CharacterState);
         Assert.InRange(Game.Instance.GuardController.transform.position.z, 0, 6.9f);
         Assert.Equal(Vector3.zero.z, GameObject.Find("StreetInicial(Clone)").transform.position.z);
-        Assert.Empty(Host.Exceptions);
     }
 
     [Theory]
