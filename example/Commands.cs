@@ -178,6 +178,16 @@ public static class Commands
                 {
                     text.AppendLine("  " + go.name + ": " + mesh.text);
                 }
+                PlayerController model = go.GetComponent<PlayerController>();
+                if (model != null)
+                {
+                    Texture skin = Descendants(go).Find(d => d.name == "Body").GetComponent<Renderer>().material.mainTexture;
+                    text.AppendLine("  showing: " + model.getCharacterType() + ", skin " + skin.name);
+                }
+                if (go.GetComponent<BoardController>() != null)
+                {
+                    text.AppendLine("  showing: " + Name(go));
+                }
             }
         }
         GameObject loader = GameObject.Find("Loader");
@@ -197,8 +207,10 @@ public static class Commands
             store.FindCoin().Stock, store.getProductCount("keys"), store.getProductCount("boards")));
         Transform runner = game.getPlayer().transform;
         PlayerController controller = game.getPlayerController();
-        text.AppendLine(string.Format(CultureInfo.InvariantCulture, "runner: {0} lane, x {1:0.00}, y {2:0.00}, z {3:0.00}, {4}",
-            Lane(runner.position.x), runner.position.x, runner.position.y, runner.position.z, controller.CharacterState));
+        text.AppendLine(string.Format(CultureInfo.InvariantCulture, "runner: {0}, {1} lane, x {2:0.00}, y {3:0.00}, z {4:0.00}, {5}",
+            controller.getCharacterType(), Lane(runner.position.x), runner.position.x, runner.position.y, runner.position.z, controller.CharacterState));
+        AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
+        text.AppendLine(string.Format(CultureInfo.InvariantCulture, "music: {0}, volume {1}", music.clip.name, music.volume));
         if (game.GuardController)
         {
             float behind = runner.position.z - game.GuardController.transform.position.z;

@@ -318,7 +318,7 @@ namespace UnityEngine
         // [NonSerialized].
         private static bool Serialized(FieldInfo f)
         {
-            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
         }
 
         private static void CopyFields(object source, object target, Type stop, Dictionary<Object, Object> map)
@@ -360,7 +360,7 @@ namespace UnityEngine
                 return copy;
             }
             Type type = value.GetType();
-            if (!type.IsValueType && type.IsSerializable && !(value is string) && !(value is Delegate))
+            if (!type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false) && !(value is string) && !(value is Delegate))
             {
                 object copy = RuntimeHelpers.GetUninitializedObject(type);
                 CopyFields(value, copy, typeof(object), map);
