@@ -89,6 +89,18 @@ public class RunTests : Play
     }
 
     [Fact]
+    public void G3_TheRunSpeedGrowsWithDistanceUpToTheMaximum()
+    {
+        Run("tap btn_play", "wait 0.5");
+        Runner.position = new Vector3(0, 0, 4000);
+        Run("wait 0.02");
+        Assert.Equal(2, Game.Instance.getRunSpeedFactor(), 2);
+        Runner.position = new Vector3(0, 0, 9000);
+        Run("wait 0.02");
+        Assert.Equal(40f / 15f, Game.Instance.getRunSpeedFactor(), 3);
+    }
+
+    [Fact]
     public void G4_SwipesChangeLanesUpToTheOuterLanesJumpAndCrouchUnderAnOverheadBarrier()
     {
         Run("tap btn_play", "wait 1", "swipe left", "wait 0.6");
@@ -141,7 +153,10 @@ public class RunTests : Play
     [Fact]
     public void G5_CoinsRunThroughAreCountedLeftOnesGoBackToThePoolAndAMagnetPullsThem()
     {
-        Run("tap btn_play");
+        Run("tap btn_play", "wait 1");
+        GameObject[] laid = GameObject.FindGameObjectsWithTag("PowerUpCoin");
+        Assert.Contains(laid, c => c.transform.position.x < -3 && c.transform.position.y > 1.5f);
+        Assert.Contains(laid, c => c.transform.position.x == 0 && c.transform.position.y == 0 && c.transform.position.z > 60);
         Until(() => Runner.position.z > 95);
         Assert.Equal(10, Game.Instance.getCoinsCount());
         Assert.Equal("Coins: 10", Text("CoinsCount"));

@@ -51,14 +51,11 @@ namespace OnePF
 
     public static class OpenIAB
     {
-        private static readonly Dictionary<string, string> _skus = new Dictionary<string, string>();
-
         // What has been bought and not yet consumed.
         public static readonly Inventory inventory = new Inventory();
 
         public static void mapSku(string sku, string storeName, string storeSku)
         {
-            _skus[storeName + "/" + sku] = storeSku;
         }
 
         public static void init(Options options)

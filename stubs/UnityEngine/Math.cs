@@ -84,11 +84,6 @@ namespace UnityEngine
             }
             return current + toTarget / distance * maxDistanceDelta;
         }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")";
-        }
     }
 
     public struct Vector4
