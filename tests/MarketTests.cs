@@ -167,6 +167,10 @@ public class MarketTests
         Assert.Equal("Success", Outcome(new TransactionPackOpenIAB(pack, new[] { new TransactionGift(5, gem, false) }, false)));
         Assert.Equal(1, pack.Quantity);
         Assert.Equal(5, gem.Quantity);
+        Product ads = new Product("ads", "ads_iap", "No ads", "", 0);
+        _store.AddProduct(ads);
+        Assert.Equal("Success", Outcome(new TransactionRemoveAdsOpenIAB(ads, false)));
+        Assert.Equal(1, ads.Quantity);
         Assert.Empty(OpenIAB.inventory.GetAllPurchases());
     }
 
