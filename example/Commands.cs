@@ -88,21 +88,10 @@ public static class Commands
         return Array.Find(Camera.allCameras, c => c.name == "Gui Camera");
     }
 
-    // The active buttons on screen: children of the GUIs with a box collider.
-    private static List<GameObject> Buttons()
+    // A GUI's active buttons: its children with a box collider.
+    private static List<GameObject> Buttons(GameObject gui)
     {
-        List<GameObject> buttons = new List<GameObject>();
-        foreach (GameObject gui in GameObject.FindGameObjectsWithTag("Gui"))
-        {
-            foreach (GameObject go in Descendants(gui))
-            {
-                if (go.activeInHierarchy && go.GetComponent<BoxCollider>() != null)
-                {
-                    buttons.Add(go);
-                }
-            }
-        }
-        return buttons;
+        return Descendants(gui).FindAll(go => go.activeInHierarchy && go.GetComponent<BoxCollider>() != null);
     }
 
     private static List<GameObject> Descendants(GameObject root)
@@ -120,7 +109,11 @@ public static class Commands
     // frame lets what it opened start.
     private static string Tap(string name)
     {
-        GameObject button = Buttons().Find(b => b.name == name);
+        GameObject button = null;
+        foreach (GameObject gui in GameObject.FindGameObjectsWithTag("Gui"))
+        {
+            button = button ?? Buttons(gui).Find(b => b.name == name);
+        }
         Camera camera = GuiCamera();
         if (button == null || camera == null)
         {
@@ -170,7 +163,7 @@ public static class Commands
         foreach (GameObject gui in guis)
         {
             text.AppendLine("screen: " + Name(gui));
-            text.AppendLine("  buttons: " + string.Join(" ", Buttons().FindAll(b => Descendants(gui).Contains(b)).ConvertAll(b => b.name)));
+            text.AppendLine("  buttons: " + string.Join(" ", Buttons(gui).ConvertAll(b => b.name)));
             foreach (GameObject go in Descendants(gui))
             {
                 TextMesh mesh = go.GetComponent<TextMesh>();

@@ -95,11 +95,11 @@ public class MarketTests
         List<float> received = new List<float>();
         gift.GiftReceived += coins => received.Add(coins);
 
-        TestData.Frames(2);
+        Commands.Frames(2);
         Assert.Empty(received);
 
         gift.RewardDate = DateTime.Now.AddSeconds(-61);
-        TestData.Frames(2);
+        Commands.Frames(2);
 
         Assert.Equal(new[] { 5f }, received);
         Assert.Equal(15, _coin.Stock);
@@ -156,7 +156,7 @@ public class MarketTests
         _store.AddProduct(gems);
         _store.AddProduct(gem);
         _store.AddProduct(pack);
-        TestData.Frames(1);
+        Commands.Frames(1);
 
         Assert.Equal("Fail", Outcome(new TransactionOpenIAB(gems, 100, false)));
         Assert.Equal(0, gems.Quantity);
@@ -185,12 +185,12 @@ public class MarketTests
             GameScenes.Set(go.GetComponent<StorageSJSON>(), "m_filePath", "teststore.json");
             GameScenes.Set(store, "products", new[] { new Product("product-1", "", "Product 1", "", 0) });
             GameScenes.Set(store, "currencies", new[] { new Currency("coin", 12, "Coin") });
-            TestData.Frames(1);
+            Commands.Frames(1);
 
             Assert.Equal(start, store.FindProduct("product-1").Quantity);
             Assert.Equal(12 - 5 * start, store.FindCurrency("coin").Stock);
             UnityEngine.Object.Destroy(go);
-            TestData.Frames(1);
+            Commands.Frames(1);
             Host.Reset(folder, 1);
         }
         Assert.Contains("\"product-1\"", File.ReadAllText(Path.Combine(folder, "teststore.json")));

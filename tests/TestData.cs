@@ -17,12 +17,4 @@ public static class TestData
     {
         Host.Reset(NewFolder(), 1);
     }
-
-    public static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Host.Frame(1f / 60f);
-        }
-    }
 }
