@@ -10,6 +10,10 @@ public class GroundMove : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if( !_player ){
+			_player = Game.Instance.getPlayer().transform;
+			return;
+		}
 		// Once the player is 200 units past this piece it jumps 400 ahead, so two pieces 200 apart
 		// keep covering the ground forever.
 		if( _player.position.z > transform.position.z+200 ){

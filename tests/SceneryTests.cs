@@ -58,7 +58,7 @@ public class SceneryTests : Play
     }
 
     [Fact]
-    public void G18_CamerasFitTheScreenAndTheFpsBackgroundAndGroundMove()
+    public void G18_CamerasFitTheScreenAndTheFpsBackgroundAndGroundMoveAfterTheRunnerIsRebuilt()
     {
         Assert.Equal(60 * (16f / 9f) / (800f / 480f), GameObject.Find("Main Camera").GetComponent<Camera>().fieldOfView, 3);
         Assert.Equal(5 * (16f / 9f) / (800f / 480f), GameObject.Find("Gui Camera").GetComponent<Camera>().orthographicSize, 3);
@@ -68,7 +68,8 @@ public class SceneryTests : Play
         Assert.InRange(int.Parse(GameObject.Find("FPS").GetComponent<TextMesh>().text), 59, 62);
         Assert.Equal(45 * 1.1f, background.eulerAngles.z - angle, 1);
 
-        Run("tap btn_play");
+        BuyInStore("btn_buycoins");
+        Run("tap btn_character", "tap btn_nextCharacter", "tap btn_buyCharacter", "tap btn_back", "tap btn_play");
         Until(() => Runner.position.z > 201);
         Run("wait 0.1");
         float[] grounds = { 0, 0 };
