@@ -41,13 +41,13 @@ public class FitViewport : MonoBehaviour {
 			switch (scaleMode)
 			{
 			case ScaleMode.ScaleAndCrop:
-				camera.fieldOfView *= virtualAspectRatio / physicalAspectRatio;
+				camera.fieldOfView = 2f * Mathf.Atan(Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad) * virtualAspectRatio / physicalAspectRatio) * Mathf.Rad2Deg;
 				break;
 			case ScaleMode.ScaleToFit:
 				if (virtualAspectRatio <= physicalAspectRatio)
 					return;
 				
-				camera.fieldOfView *= virtualAspectRatio / physicalAspectRatio;
+				camera.fieldOfView = 2f * Mathf.Atan(Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad) * virtualAspectRatio / physicalAspectRatio) * Mathf.Rad2Deg;
 				break;
 				
 			case ScaleMode.StretchToFill:

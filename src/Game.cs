@@ -252,9 +252,8 @@ public class Game :  MonoBehaviour
 
         if (GameState == eGameState.showcontinuar)
         {
-            // Needs strictly more keys than the cost; holding exactly the cost goes straight to
-            // rewards.
-            if (MyStore.Instance.getProductCount("keys") > getKeysToContinue())
+            // Needs at least as many keys as the cost; fewer go straight to rewards.
+            if (MyStore.Instance.getProductCount("keys") >= getKeysToContinue())
             {
                 GameState = eGameState.wait;
                 changeGui("GuiContinue");
@@ -649,7 +648,7 @@ public class Game :  MonoBehaviour
 	
 	public float getMaxBoardTimer()
 	{
-		return MaxBoardTimer;
+		return UpgradedMaxBoardTimer;
 	}
 
 	public float getJetPackJumpHeight()

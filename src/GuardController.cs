@@ -334,7 +334,7 @@ public class GuardController : MonoBehaviour
                         _animation.CrossFade(_guardAnimations.waitAnimation.name, blendTime);
                         break;
                     case eCharacterState.Lose:
-                        _animation.Play(_guardAnimations.loseAnimation.name, 0, blendTime);
+                        _animation.CrossFade(_guardAnimations.loseAnimation.name, blendTime);
                         break;
                     case eCharacterState.Atrapa:
                         _animation.CrossFade(_guardAnimations.atrapaAnimation.name, blendTime);

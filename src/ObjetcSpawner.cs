@@ -86,9 +86,13 @@ public class ObjetcSpawner : MonoBehaviour
         else
         {
             // Debug mode clones the scene's tagged Street and Complejo objects each time instead
-            // of using the cycle, and hides the originals so only the clones show.
-            _streetTest = GameObject.FindWithTag("Street");
-            _moduloTest = GameObject.FindWithTag("Complejo");
+            // of using the cycle, and hides the originals so only the clones show. The originals
+            // are found on the first Init only; once hidden, a search would find a clone.
+            if (!_streetTest)
+            {
+                _streetTest = GameObject.FindWithTag("Street");
+                _moduloTest = GameObject.FindWithTag("Complejo");
+            }
             _streetTest.SetActive(false);
             _moduloTest.SetActive(false);
             spawnStreetsDebug();

@@ -251,7 +251,7 @@ public class PlayerController : MonoBehaviour
     {
         // The board product is only used while no board is active; BoardTimer is 0 once it has run
         // out.
-        if (cControls.doubleTap && MyStore.Instance.useProduct("boards") && BoardTimer == 0)
+        if (cControls.doubleTap && BoardTimer == 0 && MyStore.Instance.useProduct("boards"))
         {
             BoardTimer += MaxBoardTimer;
         }

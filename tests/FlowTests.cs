@@ -41,6 +41,14 @@ public class FlowTests : Play
     }
 
     [Fact]
+    public void G8_HoldingJustTheKeysItCostsStillOffersTheContinue()
+    {
+        BuyInStore("btn_buycoins", "btn_buyKeys");
+        Crash();
+        Assert.Equal("GuiContinue", Screen);
+    }
+
+    [Fact]
     public void G8_WhenTheCountdownRunsOutTheRunMovesOnToTheRewards()
     {
         BuyInStore("btn_buycoins", "btn_buyKeys", "btn_buyKeys");

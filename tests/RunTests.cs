@@ -135,6 +135,11 @@ public class RunTests : Play
         Assert.InRange(Controller.BoardTimer, 7, 8);
         Assert.Equal(0, MyStore.Instance.getProductCount("boards"));
         Assert.StartsWith("Board 8", Text("BoardTimer"));
+
+        // A double tap while the board still runs keeps the product.
+        MyStore.Instance.Give("boards", 1);
+        Run("doubletap", "wait 0.2");
+        Assert.Equal(1, MyStore.Instance.getProductCount("boards"));
     }
 
     [Fact]
@@ -173,6 +178,19 @@ public class RunTests : Play
         Assert.True(Controller.Magnet);
         Until(() => Runner.position.z > 150);
         Assert.InRange(Game.Instance.getCoinsCount(), 20, 27);
+
+        // Once the magnet is over, coins it caught come back from the pool and stay where laid.
+        Until(() => !Game.Instance.getMagnet());
+        Vector3 spot = new Vector3(Runner.position.x > 0 ? -GameScenes.LaneWidth : GameScenes.LaneWidth, 1, Runner.position.z + 3);
+        foreach (Transform idle in pool.transform)
+        {
+            Game.Instance.getCoinPool().getCoin().transform.position = spot;
+        }
+        Run("wait 0.5");
+        foreach (Transform coin in pool.transform)
+        {
+            Assert.Equal(spot, coin.position);
+        }
     }
 
     [Fact]

@@ -60,7 +60,8 @@ public class SceneryTests : Play
     [Fact]
     public void G18_CamerasFitTheScreenAndTheFpsBackgroundAndGroundMoveAfterTheRunnerIsRebuilt()
     {
-        Assert.Equal(60 * (16f / 9f) / (800f / 480f), GameObject.Find("Main Camera").GetComponent<Camera>().fieldOfView, 3);
+        // The 60 degree view keeps the 16:9 width on 800x480: 2 atan(tan 30 * (16/9) / (800/480)).
+        Assert.Equal(63.25, GameObject.Find("Main Camera").GetComponent<Camera>().fieldOfView, 2);
         Assert.Equal(5 * (16f / 9f) / (800f / 480f), GameObject.Find("Gui Camera").GetComponent<Camera>().orthographicSize, 3);
         Transform background = GameObject.Find("Background").transform;
         float angle = background.eulerAngles.z;
