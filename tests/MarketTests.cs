@@ -217,5 +217,12 @@ public class MarketTests
         Assert.Equal(7, read.Quantity);
         Assert.Equal("10", again.GetCurrency("coin", _coin.Serialize())["Stock"]);
         Assert.Null(again.GetProduct("bow", read.Serialize()));
+
+        // An empty file is no data: the read fails and the storage still saves.
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "storage.json"), "");
+        StorageSJSON empty = new GameObject("Empty").AddComponent<StorageSJSON>();
+        GameScenes.Set(empty, "m_filePath", "storage.json");
+        Assert.False(empty.Read(out error));
+        Assert.True(empty.Save(out error));
     }
 }

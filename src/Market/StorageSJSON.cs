@@ -121,23 +121,28 @@ namespace Market
             }
             errorMsg = string.Empty;
 
-            StreamReader reader = new StreamReader(filePtah);
-            m_root = JSON.Parse(reader.ReadToEnd());
-            if (m_root != null)
+            using (StreamReader reader = new StreamReader(filePtah))
             {
+                JSONNode root = JSON.Parse(reader.ReadToEnd());
+                if (root == null)
+                {
+                    errorMsg = "File is empty";
+                    return false;
+                }
+                m_root = root;
                 m_currencies = m_root["Currencies"];
                 m_products = m_root["Products"];
             }
-            reader.Close();
             return true;
         }
         public virtual bool Save(out string errorMsg)
         {
             errorMsg = string.Empty;
             string filePath = Path.Combine(Application.persistentDataPath, m_filePath);
-            StreamWriter writer = new StreamWriter(filePath);
-            writer.Write(m_root.ToString());
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(filePath))
+            {
+                writer.Write(m_root.ToString());
+            }
             return true;
         }
     }

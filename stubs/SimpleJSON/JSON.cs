@@ -129,8 +129,13 @@ namespace SimpleJSON
 
     public static class JSON
     {
+        // Blank text parses to nothing.
         public static JSONNode Parse(string aJSON)
         {
+            if (aJSON.Trim().Length == 0)
+            {
+                return null;
+            }
             using (JsonDocument document = JsonDocument.Parse(aJSON))
             {
                 return Read(document.RootElement);
