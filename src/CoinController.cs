@@ -39,8 +39,7 @@ public class CoinController : MonoBehaviour
 			
 			float distancia = transform.position.z - _player.position.z;
 			// The magnet only acts on coins from 5 units ahead down to 1 behind the player; a coin
-			// caught once stays caught
-			// until it goes back to the pool.
+			// caught once stays caught until it goes back to the pool.
 			if (distancia < 5f && distancia > -1f) {
 				if (_magnet) {
 					// Moves at most 20 units per second toward the player.
