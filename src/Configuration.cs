@@ -43,8 +43,8 @@ public class Configuration
 
     public eInputMode getInputMode()
     {
-        // Defaults to Sensor when nothing has been saved.
-        eInputMode returnValue = (eInputMode)PlayerPrefs.GetInt("InputMode", (int)(eInputMode.Sensor));
+        // Defaults to gestures when nothing has been saved.
+        eInputMode returnValue = (eInputMode)PlayerPrefs.GetInt("InputMode", (int)(eInputMode.gestures));
         return returnValue;
     }
 
@@ -56,7 +56,7 @@ public class Configuration
 
     public eCharacterType getCharacterType()
     {
-        return (eCharacterType)PlayerPrefs.GetInt("CharacterType", (int)eCharacterType.CharacterType_1);
+        return (eCharacterType)PlayerPrefs.GetInt("CharacterType", (int)eCharacterType.character1);
     }
 
     public void setCharacterType(eCharacterType pType)
@@ -66,7 +66,7 @@ public class Configuration
 
     public eBoardType getBoardType()
     {
-        return (eBoardType)PlayerPrefs.GetInt("BoardType", (int)(eBoardType.BoardType_6));
+        return (eBoardType)PlayerPrefs.GetInt("BoardType", (int)(eBoardType.board0));
     }
 
     public void setBoardType(eBoardType pType)
@@ -78,7 +78,7 @@ public class Configuration
     {
         // One saved skin per character, keyed by the enum name, so renaming enum members loses
         // saved skins.
-        return (eSkinType)PlayerPrefs.GetInt("SkinType_" + pType.ToString(), (int)eSkinType.SkinType_1);
+        return (eSkinType)PlayerPrefs.GetInt("SkinType_" + pType.ToString(), (int)eSkinType.skin0);
     }
 
     public void setSkinType(eCharacterType pCharacterType, eSkinType pSkinType)

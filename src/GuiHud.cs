@@ -48,7 +48,7 @@ public class GuiHud : MonoBehaviour {
 
 		_inputMode 									= Configuration.Instance.getInputMode();
 		_firstTouched 								= false;
-		if( _inputMode == eInputMode.swipe ){
+		if( _inputMode == eInputMode.gestures ){
 			_directionButtons.SetActive( false );
 		}
 
@@ -114,7 +114,7 @@ public class GuiHud : MonoBehaviour {
 			cControls.doubleTap = true;
 		}
 
-		if( _inputMode == eInputMode.swipe ){
+		if( _inputMode == eInputMode.gestures ){
 			_firstX = position.x;
 			_firstY = position.y;
 			_firstTouched = true;
@@ -137,7 +137,7 @@ public class GuiHud : MonoBehaviour {
 	}
 
 	private void OnPointerDown(Vector3 position){
-		if( _inputMode == eInputMode.swipe ){
+		if( _inputMode == eInputMode.gestures ){
 			if( _firstTouched ){
 
 				// Vertical swipes are checked before horizontal ones; a swipe fires once, then

@@ -69,8 +69,7 @@ public enum eBoardType
 	board1,
 	board2,
 	board3,
-	max,
-	BoardType_6 = board0
+	max
 }
 
 public enum eCharacterType
@@ -80,8 +79,7 @@ public enum eCharacterType
 	character2,
 	character3,
 	character4,
-	max,
-	CharacterType_1 = character1
+	max	
 }
 
 public enum ePowerUpType 
@@ -108,8 +106,6 @@ public enum eSurpriseType
 public enum eInputMode
 {
 	gestures,
-	swipe = gestures,
-	Sensor = gestures,
 	buttons
 }
 
@@ -117,8 +113,7 @@ public enum eSkinType {
     skin0 ,
     skin1 ,
     skin2 ,
-    max,
-    SkinType_1 = skin0
+    max
 }
 
 public static class cControls  {
