@@ -17,12 +17,12 @@ public class BusController : MonoBehaviour {
 		
 		Vector3 newPosition = transform.position;
 		newPosition.y = 0f;
-		// Snaps to the nearest of three lanes at x = -95/30, 0 or 95/30, splitting at half a lane
+		// Snaps to the nearest of three lanes at x = -cLaneWidth, 0 or cLaneWidth, splitting at half a lane
 		// (about ±1.58).
-		if (newPosition.x < -(95f/60f)) {
-			newPosition.x = -(95f/30f);
-		} else if (newPosition.x > (95f/60f)) {
-			newPosition.x = (95f/30f);
+		if (newPosition.x < -(Common.cLaneWidth / 2)) {
+			newPosition.x = -Common.cLaneWidth;
+		} else if (newPosition.x > Common.cLaneWidth / 2) {
+			newPosition.x = Common.cLaneWidth;
 		} else {
 			newPosition.x = 0f;
 		}

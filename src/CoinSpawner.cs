@@ -55,12 +55,12 @@ public class CoinSpawner : MonoBehaviour
 			coin.transform.parent = _coins.transform;
 			
 			coin = Game.Instance.getCoinPool().getCoin();
-			// Side lanes are 95/30 (about 3.17) units either side of the centre.
-			coin.transform.position = _coinsPosition + Vector3.left * (95f/30f);	
+			// Side lanes are one lane width (about 3.17) either side of the centre.
+			coin.transform.position = _coinsPosition + Vector3.left * Common.cLaneWidth;	
 			coin.transform.parent = _coins.transform;
 			
 			coin = Game.Instance.getCoinPool().getCoin();
-			coin.transform.position = _coinsPosition + Vector3.right * (95f/30f);	
+			coin.transform.position = _coinsPosition + Vector3.right * Common.cLaneWidth;	
 			coin.transform.parent = _coins.transform;
 		}else {
 			coin = Game.Instance.getCoinPool().getCoin();
@@ -97,10 +97,10 @@ public class CoinSpawner : MonoBehaviour
 		} else {
 			Vector3 newPosition = _coinsPosition;
 			// Snaps x to the nearest lane, switching at half a lane width.
-			if (newPosition.x < -(95f/60f)) {
-				newPosition.x = -(95f/30f);
-			} else if (newPosition.x > (95f/60f)) {
-				newPosition.x = (95f/30f);
+			if (newPosition.x < -(Common.cLaneWidth / 2)) {
+				newPosition.x = -Common.cLaneWidth;
+			} else if (newPosition.x > Common.cLaneWidth / 2) {
+				newPosition.x = Common.cLaneWidth;
 			} else {
 				newPosition.x = 0f;
 			}

@@ -10,7 +10,7 @@ public class Common
     /// Three equal lanes across the street: 9.5 / 3 is about 3.17 units each.
     /// </summary>
     public const float cStreetWidth = 9.5f;
-    public const float cLaneWidth = 9.5f / 3.0f;
+    public const float cLaneWidth = cStreetWidth / 3.0f;
 
     public const float cSpeedSmoothing = 2.0f;
 

@@ -237,7 +237,7 @@ public class ObjetcSpawner : MonoBehaviour
         {
             _jetPackCoinsLane = UnityEngine.Random.Range(-1, 2);
             _jetPackCoinsLastLane = _jetPackCoinsLane;
-            _pogoCoinsPosition.x = _jetPackCoinsLane * 3.1666667f;
+            _pogoCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
         }
         else if (_coinsCountToChangeLane == _coinsToChangeLane)
         {
@@ -245,12 +245,12 @@ public class ObjetcSpawner : MonoBehaviour
             _jetPackCoinsLane = calLane(_jetPackCoinsLastLane);
             // The coin at a lane change sits halfway between the old and new lanes, for example
             // from 0 to 1 at x = 0.5 * 3.1666667 ≈ 1.58, which makes the switch look smooth.
-            _pogoCoinsPosition.x = Mathf.Lerp(_jetPackCoinsLane, _jetPackCoinsLastLane, 0.5f) * 3.1666667f;
+            _pogoCoinsPosition.x = Mathf.Lerp(_jetPackCoinsLane, _jetPackCoinsLastLane, 0.5f) * Common.cLaneWidth;
             _jetPackCoinsLastLane = _jetPackCoinsLane;
         }
         else
         {
-            _pogoCoinsPosition.x = _jetPackCoinsLane * 3.1666667f;
+            _pogoCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
         }
 
         GameObject coin = Game.Instance.getCoinPool().getCoin();
@@ -317,10 +317,10 @@ public class ObjetcSpawner : MonoBehaviour
             Vector3 auxPosition = _pogoCoinsPosition;
             auxPosition.x = 0;
             coin = Game.Instance.getCoinPool().getCoin();
-            coin.transform.position = auxPosition + Vector3.left * 3.1666667f;
+            coin.transform.position = auxPosition + Vector3.left * Common.cLaneWidth;
             coin.transform.parent = _coins.transform;
             coin = Game.Instance.getCoinPool().getCoin();
-            coin.transform.position = auxPosition + Vector3.right * 3.1666667f;
+            coin.transform.position = auxPosition + Vector3.right * Common.cLaneWidth;
             coin.transform.parent = _coins.transform;
             coin = Game.Instance.getCoinPool().getCoin();
             coin.transform.position = auxPosition;
@@ -352,13 +352,13 @@ public class ObjetcSpawner : MonoBehaviour
                                 Game.Instance.getPogoJumpHeight() * 30);
         _pogoCoinsPosition = pPogoPosition + Vector3.up;
         // Snaps x to the nearest lane centre (-3.17, 0 or 3.17); ±1.58 is half the lane width.
-        if (_pogoCoinsPosition.x < -1.5833334f)
+        if (_pogoCoinsPosition.x < -(Common.cLaneWidth / 2))
         {
-            _pogoCoinsPosition.x = -3.1666667f;
+            _pogoCoinsPosition.x = -Common.cLaneWidth;
         }
-        else if (_pogoCoinsPosition.x > 1.5833334f)
+        else if (_pogoCoinsPosition.x > Common.cLaneWidth / 2)
         {
-            _pogoCoinsPosition.x = 3.1666667f;
+            _pogoCoinsPosition.x = Common.cLaneWidth;
         }
         else
         {

@@ -214,12 +214,12 @@ public class PlayerController : MonoBehaviour
     }
 
 	/// <summary>
-	/// Sends the runner back one lane toward the side it came from after a side hit. The lane width
-	/// must match the one in calcLane so that _targetPositionX stays on lane centers, e.g. 0,
+	/// Sends the runner back one lane toward the side it came from after a side hit. It steps by
+	/// Common.cLaneWidth, as calcLane does, so _targetPositionX stays on lane centers, e.g. 0,
 	/// ±3.1666667.
 	/// </summary>
 	void returnPositionX() {
-		float distancePerLane = 3.1666667f;
+		float distancePerLane = Common.cLaneWidth;
 		if (transform.position.x > _targetPositionX) {
 			if (_carril == eCarril.left) {
 				_carril = eCarril.center;
@@ -263,7 +263,7 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     void calcLane()
     {
-        float distancePerLane = 3.1666667f;
+        float distancePerLane = Common.cLaneWidth;
         if (cControls.left && _carril != eCarril.left)
         {
             if (_carril == eCarril.center)
@@ -305,7 +305,7 @@ public class PlayerController : MonoBehaviour
 
         // Lateral speed factor scales with the distance still to cover, capped at one lane. For
         // example, 1.58 units left gives 0.5.
-        float newDist = Mathf.Min(1f, distanceToGo / (3.1666667f));
+        float newDist = Mathf.Min(1f, distanceToGo / Common.cLaneWidth);
 
         if (CharacterState == eCharacterState.JetPackJumping)
         {

@@ -83,13 +83,13 @@ public class PowerUpSpawner : MonoBehaviour
             {
                 newPosition.y = 0;
             }
-            if (newPosition.x < -1.5833334f)
+            if (newPosition.x < -(Common.cLaneWidth / 2))
             {
-                newPosition.x = -3.1666667f;
+                newPosition.x = -Common.cLaneWidth;
             }
-            else if (newPosition.x > 1.5833334f)
+            else if (newPosition.x > Common.cLaneWidth / 2)
             {
-                newPosition.x = 3.1666667f;
+                newPosition.x = Common.cLaneWidth;
             }
             else
             {
