@@ -42,7 +42,7 @@ public class CoinSpawner : MonoBehaviour
 		// The first coin is laid flat; after that, jump coins follow a parabola with gravity 30 in
 		// 0.1 steps, so each coin is 2 units further on.
 		if (_coinsCount > 0 && Jump) {
-			_verticalSpeedJump -= 30f * _avanceDelta;
+			_verticalSpeedJump -= Common.cGravity * _avanceDelta;
 			_coinsPosition += new Vector3(0f, _verticalSpeedJump * _avanceDelta, _forwardSpeed * _avanceDelta);
 		} else {
 			_coinsPosition += new Vector3(0f, 0f, _forwardSpeed * _avanceDelta);	
@@ -80,7 +80,7 @@ public class CoinSpawner : MonoBehaviour
 		_coinsCount = 0;
 		// Launch speed from v = sqrt(2gh) with g = 30, so the arc peaks at the jump height; a
 		// height of 3 gives sqrt(180), about 13.4.
-		_verticalSpeedJump = Mathf.Sqrt(2 * Game.Instance.getJumpHeight() * 30);
+		_verticalSpeedJump = Mathf.Sqrt(2 * Game.Instance.getJumpHeight() * Common.cGravity);
 		_coinsPosition = this.transform.position;
 		Vector3 posicionRayo = this.transform.position + Vector3.up * 0.5f + Vector3.forward * 0.25f;
 		RaycastHit salida;

@@ -205,7 +205,7 @@ public class GuardController : MonoBehaviour
         }
         else if (!_isGrounded || _jumping)
         {
-            _verticalSpeed -= 30f * _deltaTime;
+            _verticalSpeed -= Common.cGravity * _deltaTime;
         }
         else
         {

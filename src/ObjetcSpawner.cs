@@ -303,11 +303,11 @@ public class ObjetcSpawner : MonoBehaviour
         // its peak.
         if (_verticalSpeedPogoJump > 5)
         {
-            _verticalSpeedPogoJump = _verticalSpeedPogoJump - 30 * _avanceDelta;
+            _verticalSpeedPogoJump = _verticalSpeedPogoJump - Common.cGravity * _avanceDelta;
         }
         else
         {
-            _verticalSpeedPogoJump = _verticalSpeedPogoJump - 15 * _avanceDelta;
+            _verticalSpeedPogoJump = _verticalSpeedPogoJump - Common.cGravity * 0.5f * _avanceDelta;
         }
         _pogoCoinsPosition = _pogoCoinsPosition + new Vector3(0, _verticalSpeedPogoJump * _avanceDelta, _forwardSpeed * _avanceDelta);
         // Near the top of the arc (vertical speed below 10) three coins are placed across all
@@ -349,7 +349,7 @@ public class ObjetcSpawner : MonoBehaviour
         // Launch speed is sqrt(2 * g * h) with g = 30, which reaches the pogo jump height; for
         // example, h = 5 gives sqrt(300) ≈ 17.3.
         _verticalSpeedPogoJump = Mathf.Sqrt(2 * 
-                                Game.Instance.getPogoJumpHeight() * 30);
+                                Game.Instance.getPogoJumpHeight() * Common.cGravity);
         _pogoCoinsPosition = pPogoPosition + Vector3.up;
         // Snaps x to the nearest lane centre (-3.17, 0 or 3.17); ±1.58 is half the lane width.
         if (_pogoCoinsPosition.x < -(Common.cLaneWidth / 2))
