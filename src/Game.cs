@@ -721,9 +721,9 @@ public class Game :  MonoBehaviour
 	private void setSurpriseBoxCollected()
 	{
 		SurpriseCollected = true;
-		// Random.Range with ints excludes the maximum, so the type is one of the first four
-		// values, 0 to 3.
-		SurpriseType = (eSurpriseType)UnityEngine.Random.Range(0, 4);
+		// Random.Range with ints excludes the maximum, so the type is one of the values before max,
+		// 0 to 3.
+		SurpriseType = (eSurpriseType)UnityEngine.Random.Range(0, (int)eSurpriseType.max);
 	}
 
 	private void setScoreMultiplier()

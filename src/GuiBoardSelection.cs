@@ -143,13 +143,13 @@ public class GuiBoardSelection : MonoBehaviour {
 	}
 
 	private void PrevBoard(){
-		if( _currentBoardType != 0 ){
+		if( _currentBoardType != eBoardType.board0 ){
 			int aux = (int) _currentBoardType;
 			aux--;
 			_currentBoardType = (eBoardType) aux;
 		}else{
-			// Wraps to board type 3, so this assumes exactly four boards before max.
-			int aux = 4;
+			// Wraps to the last board, the one just before max.
+			int aux = (int) eBoardType.max;
 			aux--;
 			_currentBoardType = (eBoardType) aux;
 		}

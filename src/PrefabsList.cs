@@ -71,9 +71,9 @@ public class PrefabsList : MonoBehaviour {
 		ObstacleController type;
 		eStreetType type2;
 		
-		// Value zero, cityFirst, beach and forest all share the city obstacle set; any other type
+		// City, cityFirst, beach and forest all share the city obstacle set; any other type
 		// needs obstacles of its own type or the lookup below throws on an empty list.
-		if( streetType == 0 ||
+		if( streetType == eStreetType.city ||
 			streetType == eStreetType.cityFirst || 
 			streetType == eStreetType.beach || 
 			streetType == eStreetType.forest ){
