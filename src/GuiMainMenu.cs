@@ -72,7 +72,7 @@ public class GuiMainMenu : MonoBehaviour {
 				SelectCharacter();
 			}
 			if (goUnderTouch == btn_board) {
-				BoardCharacter();
+				SelectBoard();
 			}
 			if (goUnderTouch == btn_store) {
 				Store();
@@ -80,7 +80,7 @@ public class GuiMainMenu : MonoBehaviour {
 		}
 	}
 	
-	void BoardCharacter() {
+	void SelectBoard() {
 		Game.Instance.setBoardSelection();
 	}
 	

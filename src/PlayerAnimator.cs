@@ -40,7 +40,7 @@ public class PlayerAnimator : MonoBehaviour
 
     private Animations _animations;
     private bool _lose = false;
-    float tr;
+    float _blendTime;
 
     //Sirve solo si la animacion de caida se levanta agachanda 
     bool _fallToCrouchPlayed = false;
@@ -186,39 +186,39 @@ public class PlayerAnimator : MonoBehaviour
             _change = false;
             // Default cross-fade time in seconds. run() may scale it, so it is reset for every
             // change.
-            tr = 0.15f;
+            _blendTime = 0.15f;
             switch (_characterState)
             {
                 case eCharacterState.Jumping:
-                    _animation.CrossFade(_animations.jumpAnimation.name, tr);
+                    _animation.CrossFade(_animations.jumpAnimation.name, _blendTime);
                     break;
                 case eCharacterState.ShoesJumping:
-                    _animation.CrossFade(_animations.jumpShoesAnimation.name, tr);
+                    _animation.CrossFade(_animations.jumpShoesAnimation.name, _blendTime);
                     break;
                 case eCharacterState.PogoJumping:
-                    _animation.CrossFade(_animations.jumpPogoAnimation.name, tr);
+                    _animation.CrossFade(_animations.jumpPogoAnimation.name, _blendTime);
                     break;
                 case eCharacterState.JetPackJumping:
-                    _animation.CrossFade(_animations.jumpJetPackAnimation.name, tr);
+                    _animation.CrossFade(_animations.jumpJetPackAnimation.name, _blendTime);
                     break;
                 case eCharacterState.Crouching:
-                    _animation.CrossFade(_animations.crouchAnimation.name, tr);
+                    _animation.CrossFade(_animations.crouchAnimation.name, _blendTime);
                     break;
                 case eCharacterState.Falling:
                     if (_playerController.CrouchWhenGrounded)
                     {
                         _fallToCrouchPlayed = true;
-                        _animation.CrossFade(_animations.fallToCrouchAnimation.name, tr);
+                        _animation.CrossFade(_animations.fallToCrouchAnimation.name, _blendTime);
                     }
                     else
                     {
-                        _animation.CrossFade(_animations.fallAnimation.name, tr);
+                        _animation.CrossFade(_animations.fallAnimation.name, _blendTime);
                     }
                     break;
                 case eCharacterState.PreGround:
                     if (_playerController.CrouchWhenGrounded)
                     {
-                        _animation.CrossFade(_animations.crouchAnimation.name, tr);
+                        _animation.CrossFade(_animations.crouchAnimation.name, _blendTime);
                     }
                     else
                     {
@@ -233,7 +233,7 @@ public class PlayerAnimator : MonoBehaviour
                 case eCharacterState.Turning:
                     if (_lastCharacterState == eCharacterState.Crouching)
                     {
-                        _animation.CrossFade(_animations.turnAnimation.name, tr);
+                        _animation.CrossFade(_animations.turnAnimation.name, _blendTime);
                     }
                     else
                     {
@@ -247,13 +247,13 @@ public class PlayerAnimator : MonoBehaviour
                     _animation.Play(_animations.lateralShockAnimation.name, 0);
                     break;
                 case eCharacterState.Reward:
-                    _animation.CrossFade(_uniqueAnimations.rewardAnimation.name, tr);
+                    _animation.CrossFade(_uniqueAnimations.rewardAnimation.name, _blendTime);
                     break;
                 case eCharacterState.Wait:
-                    _animation.CrossFade(_uniqueAnimations.waitAnimation.name, tr);
+                    _animation.CrossFade(_uniqueAnimations.waitAnimation.name, _blendTime);
                     break;
                 case eCharacterState.Lose:
-                    _animation.CrossFade(_uniqueAnimations.loseAnimation.name, tr);
+                    _animation.CrossFade(_uniqueAnimations.loseAnimation.name, _blendTime);
                     break;
                 case eCharacterState.Atrapa:
                     _animation.Play(_uniqueAnimations.atrapaAnimation.name, 0);
@@ -264,22 +264,22 @@ public class PlayerAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the run clip by shoes state. Called only from animate() after tr is set.
+    /// Picks the run clip by shoes state. Called only from animate() after _blendTime is set.
     /// </summary>
     void run()
     {
         // Going from the side-hit clip back to running blends 5 times slower: 0.15 * 5 = 0.75 s.
         if (_lastCharacterState == eCharacterState.Returning)
         {
-            tr *= 5;
+            _blendTime *= 5;
         }
         if (_shoesAnimation)
         {
-            _animation.CrossFade(_animations.shoesRunAnimation.name, tr);
+            _animation.CrossFade(_animations.shoesRunAnimation.name, _blendTime);
         }
         else
         {
-            _animation.CrossFade(_animations.runAnimation.name, tr);
+            _animation.CrossFade(_animations.runAnimation.name, _blendTime);
         }
     }
 

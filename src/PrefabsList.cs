@@ -69,7 +69,7 @@ public class PrefabsList : MonoBehaviour {
 	}
 	public GameObject getObstacle( eStreetType streetType ){
 		ObstacleController type;
-		eStreetType type2;
+		eStreetType obstacleType;
 		
 		// City, cityFirst, beach and forest all share the city obstacle set; any other type
 		// needs obstacles of its own type or the lookup below throws on an empty list.
@@ -77,15 +77,15 @@ public class PrefabsList : MonoBehaviour {
 			streetType == eStreetType.cityFirst || 
 			streetType == eStreetType.beach || 
 			streetType == eStreetType.forest ){
-				type2 = eStreetType.city;
+				obstacleType = eStreetType.city;
 		}else{
-			type2 = streetType;
+			obstacleType = streetType;
 		}
 
 		ArrayList list = new ArrayList();
 		foreach( GameObject i in ObstaclesComplejos ){
 			type = i.GetComponent<ObstacleController>();
-			if( type.StreetType == type2 ){
+			if( type.StreetType == obstacleType ){
 				list.Add(i);
 			}
 		}
