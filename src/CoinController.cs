@@ -43,7 +43,7 @@ public class CoinController : MonoBehaviour
 			if (distancia < 5f && distancia > -1f) {
 				if (_magnet) {
 					// Moves at most 20 units per second toward the player.
-					transform.position = Vector3.MoveTowards(transform.position, _player.transform.position,  _velocity * Time.deltaTime);
+					transform.position = Vector3.MoveTowards(transform.position, _player.position,  _velocity * Time.deltaTime);
 				} else if (_game.getMagnet()) {
 					_magnet = true;	
 				}

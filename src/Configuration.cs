@@ -44,8 +44,7 @@ public class Configuration
     public eInputMode getInputMode()
     {
         // Defaults to gestures when nothing has been saved.
-        eInputMode returnValue = (eInputMode)PlayerPrefs.GetInt("InputMode", (int)(eInputMode.gestures));
-        return returnValue;
+        return (eInputMode)PlayerPrefs.GetInt("InputMode", (int)eInputMode.gestures);
     }
 
     public void setInputMode(eInputMode pMode)
@@ -96,12 +95,12 @@ public class Configuration
     public bool getSound()
     {
         // Sound is on by default; any stored value other than 1 means off.
-        return PlayerPrefs.GetInt("Sound", 1) == 1 ? true : false;
+        return PlayerPrefs.GetInt("Sound", 1) == 1;
     }
 
     public bool getLoginLeaderboardShowed()
     {
-        return PlayerPrefs.GetInt("LoginLeaderboardShowed", 0) == 1 ? true : false;
+        return PlayerPrefs.GetInt("LoginLeaderboardShowed", 0) == 1;
     }
 
     public void setLoginLeaderboardShowed()
@@ -151,9 +150,7 @@ public class Configuration
     /// </summary>
     public bool getShowUnlockGui()
     {
-        bool showUnlockGui = false;
-
-        return showUnlockGui;
+        return false;
     }
 
     

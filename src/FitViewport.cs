@@ -11,7 +11,7 @@ public class FitViewport : MonoBehaviour {
 
 	void Start () 
 	{
-		var physicalAspectRatio = (float)Screen.width / (float)Screen.height;
+		var physicalAspectRatio = (float)Screen.width / Screen.height;
 
 		if (camera.isOrthoGraphic)
 		{

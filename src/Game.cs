@@ -388,7 +388,6 @@ public class Game :  MonoBehaviour
         _playerController.MaxShoesTimer = UpgradedMaxShoesTimer;
         _playerController.MaxJetpackJumpTimer = UpgradedMaxJetPackJumpTimer;
         _playerController.MaxBoardTimer = UpgradedMaxBoardTimer;
-        _playerController.MaxJetpackJumpTimer = UpgradedMaxJetPackJumpTimer;
         _playerController.MaxPogoJumpTimer = MaxPogoJumpTimer;
         _playerController.MaxCrouchTimer = MaxCrouchTimer;
         _playerController.JumpHeight = JumpHeight;

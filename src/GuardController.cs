@@ -122,10 +122,10 @@ public class GuardController : MonoBehaviour
 	{
 		// Lateral speed grows with the gap in x, so the guard moves quickly toward the player's
 		// lane and slows as it gets close.
-		float distanceFromPlayerX = _playerTransform.transform.position.x - base.transform.position.x;
+		float distanceFromPlayerX = _playerTransform.position.x - transform.position.x;
         _lateralSpeed = LateralSpeed * distanceFromPlayerX;
 		
-		float distanceFromPlayerZ = _playerTransform.transform.position.z - base.transform.position.z;
+		float distanceFromPlayerZ = _playerTransform.position.z - transform.position.z;
 		
 		float runSpeed = _runSpeed * Game.Instance.getRunSpeedFactor();
 		
@@ -187,7 +187,7 @@ public class GuardController : MonoBehaviour
         }
         // The guard jumps only when it reaches the player's take-off point, so it clears the same
         // obstacle.
-        if (_jumpPosition < base.transform.position.z && _jump)
+        if (_jumpPosition < transform.position.z && _jump)
         {
 			_verticalSpeed = _jumpVelocity;
 			_jump = false;
@@ -200,7 +200,7 @@ public class GuardController : MonoBehaviour
 		// Apply gravity
         if (_lose)
         {
-            float diff = _playerTransform.transform.position.y - base.transform.position.y;
+            float diff = _playerTransform.position.y - transform.position.y;
             _verticalSpeed = diff * 10;
         }
         else if (!_isGrounded || _jumping)
@@ -217,7 +217,7 @@ public class GuardController : MonoBehaviour
     {
         // The body is hidden when it comes within 2 units of the camera in z, so it does not cover
         // the view; the renderers are only changed when this state flips.
-        if (base.transform.position.z - _camara.position.z > 2)
+        if (transform.position.z - _camara.position.z > 2)
         {
             if (!_renderersActive)
             {
@@ -248,24 +248,24 @@ public class GuardController : MonoBehaviour
             
             movement = Vector3.forward * _forwardSpeed + Vector3.up * _verticalSpeed + Vector3.right * _lateralSpeed;
             movement *= _deltaTime;
-            base.transform.Translate(movement);
-            Vector3 transfPosition = base.transform.position;
+            transform.Translate(movement);
+            Vector3 transfPosition = transform.position;
             if (_isGrounded && !_jumping && !_lose)
             {
                 // Keeps the guard's feet on the ground hit point while it walks, so it does not
                 // float or sink on slopes.
                 transfPosition.y = _contactPoint.y;
-                base.transform.position = transfPosition;
+                transform.position = transfPosition;
             }
 
             
             // Keeps the guard no farther behind than the maximum guard distance, so it cannot drop
             // out of the chase.
-            if (_playerTransform.position.z - base.transform.position.z > _game.getGuardMaxDistance())
+            if (_playerTransform.position.z - transform.position.z > _game.getGuardMaxDistance())
             {
-                base.transform.position = new Vector3(
-                    base.transform.position.x,
-                    base.transform.position.y,
+                transform.position = new Vector3(
+                    transform.position.x,
+                    transform.position.y,
                     _playerTransform.position.z - _game.getGuardMaxDistance());
             }
         }
@@ -293,7 +293,7 @@ public class GuardController : MonoBehaviour
         _isGrounded = checkIsGrounded();
 		
 		if(_lose){
-            base.collider.isTrigger = true;
+            collider.isTrigger = true;
 		}
 		UpdateSmoothedMovementDirection();
         Jump();
@@ -347,12 +347,12 @@ public class GuardController : MonoBehaviour
 	{
 		// The ray starts 1 unit up and 0.25 units ahead and is 1.05 long, so it reaches 0.05 below
 		// the feet; the guard's own collider is skipped.
-		Vector3 rayPos = base.transform.position + (Vector3.up) + Vector3.forward * 0.25f;
+		Vector3 rayPos = transform.position + Vector3.up + Vector3.forward * 0.25f;
 		Debug.DrawRay(rayPos, Vector3.down * 1.05f, Color.green);
 		bool isTouchedFloor = false;
 		RaycastHit[] hits = Physics.RaycastAll(rayPos,Vector3.down, 1.05f, _layerObstacles);
 		foreach(RaycastHit ray in hits){
-			if(!isTouchedFloor && ray.collider.gameObject != base.gameObject){
+			if(!isTouchedFloor && ray.collider.gameObject != gameObject){
 				isTouchedFloor = true;
 				_contactPoint = ray.point;
 			}

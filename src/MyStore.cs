@@ -289,14 +289,12 @@ public class MyStore : Store
 
    public bool useProduct(string pId)
    {
-       bool b = Take(FindProduct(pId),1);
-       return b;
+       return Take(FindProduct(pId), 1);
    }
 
    public bool useProduct(string pId,int pCant)
    {
-       bool b = Take(FindProduct(pId), pCant);
-       return b;
+       return Take(FindProduct(pId), pCant);
    }
 
    #endregion

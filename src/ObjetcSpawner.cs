@@ -176,7 +176,7 @@ public class ObjetcSpawner : MonoBehaviour
 
     public void destroyAroundObjects()
     {
-        float playerZPos = _player.transform.position.z;
+        float playerZPos = _player.position.z;
         float objectZPos;
         foreach (GameObject go in GameObject.FindGameObjectsWithTag("Obstacle"))
         {
@@ -197,7 +197,7 @@ public class ObjetcSpawner : MonoBehaviour
         {
             // Streets are kept until they are more than _distance + 20 units behind the player, so
             // the piece just passed stays visible for a while.
-            if (objeto.position.z < _player.transform.position.z - _distance - 20)
+            if (objeto.position.z < _player.position.z - _distance - 20)
             {
                 Destroy(objeto.gameObject);
             }
@@ -391,8 +391,7 @@ public class ObjetcSpawner : MonoBehaviour
                 _streetIndex = 0;
             }
         }
-        GameObject go = null;
-        go = (GameObject)(Instantiate(
+        GameObject go = (GameObject)(Instantiate(
             _prefabs.getStreet(((StreetCycle)(_streetCycle[_streetIndex])).Street),
             transform.position, 
             Quaternion.identity));
@@ -418,8 +417,7 @@ public class ObjetcSpawner : MonoBehaviour
 
     private void spawnStreetsDebug()
     {
-        GameObject go = null;
-        go = (GameObject)(Instantiate(_streetTest, transform.position,
+        GameObject go = (GameObject)(Instantiate(_streetTest, transform.position,
             Quaternion.identity));
         go.transform.parent = _streets.transform;
         go.SetActive(true);

@@ -525,7 +525,6 @@ public class PlayerController : MonoBehaviour
                 // MaxJetPackAcsendTime. JetpackJumpHeight is used as a height, not an offset.
                 float targetPosY = _jetpackInitialPosition + _jetpackMotion.Evaluate(_jetpackAscendTimmer / Game.Instance.MaxJetPackAcsendTime) * (JetpackJumpHeight - _jetpackInitialPosition);
                 _verticalSpeed = Mathf.Lerp(_verticalSpeed, (targetPosY - transform.position.y) / _deltaTime, 2f * _deltaTime);
-                Vector3 newPos = new Vector3(0, targetPosY - transform.position.y, 0);
                 _targetRotation.x = -_verticalSpeed * 5 + 10;
                 _jetpackAscendTimmer += _deltaTime;
             }
@@ -810,12 +809,11 @@ public class PlayerController : MonoBehaviour
         Vector3 heightOrigin = transform.position + Vector3.up * Height * 0.5f + Vector3.forward * 0.25f;
         RaycastHit[] hitList;
 
-        bool Hit = false;
         hitList = Physics.RaycastAll(heightOrigin, Vector3.up, Height * 0.5f, _layerObstacles);
 
         foreach (RaycastHit hit in hitList)
         {
-            if (!Hit && hit.collider.gameObject != gameObject)
+            if (hit.collider.gameObject != gameObject)
             {
                 _upCollided = true;
             }

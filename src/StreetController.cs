@@ -45,6 +45,6 @@ public class StreetController : MonoBehaviour
                                _prefabs.getObstacle(_streetType),
                                newPosition,
                                Quaternion.identity));
-        go.transform.parent = this.gameObject.transform;
+        go.transform.parent = transform;
     }
 }

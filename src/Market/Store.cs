@@ -117,7 +117,7 @@ namespace Market
         {
             Product product = FindProduct(id);
             if (product is T) return (T)product;
-            return (T)null;
+            return null;
         }
         public virtual bool Buy(ITransaction transaction)
         {
