@@ -22,14 +22,14 @@ public class ObjetcSpawner : MonoBehaviour
     private PrefabsList _prefabs;
     private float _forwardSpeed;
     private bool _spawnJetPackCoins = false;
-    private int _jetPackCoinsCount;
+    private int _trailCoinsCount;
     private int _jetPackCoinsLane;
     private int _jetPackCoinsLastLane;
     private int _maxCoins;
     private float _avanceDelta = 0.1f;
     private bool _spawnPogoCoins = false;
     private float _verticalSpeedPogoJump;
-    private Vector3 _pogoCoinsPosition;
+    private Vector3 _trailCoinsPosition;
     private float _coinInterval = 4f;
     private bool _spawnCoins = false;
     private int _coinsCount = 0;
@@ -69,7 +69,7 @@ public class ObjetcSpawner : MonoBehaviour
 
         _spawnJetPackCoins = false;
         _spawnPogoCoins = false;
-        _jetPackCoinsCount = 0;
+        _trailCoinsCount = 0;
 
         transform.position = new Vector3(0, 0, 0);
         _streetIndex = 0;
@@ -229,15 +229,15 @@ public class ObjetcSpawner : MonoBehaviour
 
     private void spawnJetPackCoins()
     {
-        // Each jetpack coin sits _coinInterval (4) units past the previous one; the field name
-        // says pogo, but it is shared by both trails.
-        _pogoCoinsPosition = _pogoCoinsPosition + new Vector3(0, 0, _coinInterval);
+        // Each jetpack coin sits _coinInterval (4) units past the previous one; the position and
+        // count are shared by the jetpack and pogo trails.
+        _trailCoinsPosition = _trailCoinsPosition + new Vector3(0, 0, _coinInterval);
 
-        if (_jetPackCoinsCount == 0)
+        if (_trailCoinsCount == 0)
         {
             _jetPackCoinsLane = UnityEngine.Random.Range(-1, 2);
             _jetPackCoinsLastLane = _jetPackCoinsLane;
-            _pogoCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
+            _trailCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
         }
         else if (_coinsCountToChangeLane == _coinsToChangeLane)
         {
@@ -245,24 +245,24 @@ public class ObjetcSpawner : MonoBehaviour
             _jetPackCoinsLane = calLane(_jetPackCoinsLastLane);
             // The coin at a lane change sits halfway between the old and new lanes, for example
             // from 0 to 1 at x = 0.5 * 3.1666667 ≈ 1.58, which makes the switch look smooth.
-            _pogoCoinsPosition.x = Mathf.Lerp(_jetPackCoinsLane, _jetPackCoinsLastLane, 0.5f) * Common.cLaneWidth;
+            _trailCoinsPosition.x = Mathf.Lerp(_jetPackCoinsLane, _jetPackCoinsLastLane, 0.5f) * Common.cLaneWidth;
             _jetPackCoinsLastLane = _jetPackCoinsLane;
         }
         else
         {
-            _pogoCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
+            _trailCoinsPosition.x = _jetPackCoinsLane * Common.cLaneWidth;
         }
 
         GameObject coin = Game.Instance.getCoinPool().getCoin();
-        coin.transform.position = _pogoCoinsPosition;
+        coin.transform.position = _trailCoinsPosition;
         coin.transform.parent = _coins.transform;
 
-        _jetPackCoinsCount++;
+        _trailCoinsCount++;
         _coinsCountToChangeLane++;
         
         // Stops after exactly _maxCoins coins; if _maxCoins is 0 or less, this equality is never
         // met after the first increment.
-        if (_jetPackCoinsCount == _maxCoins)
+        if (_trailCoinsCount == _maxCoins)
         {
             _spawnJetPackCoins = false;
         }
@@ -272,15 +272,15 @@ public class ObjetcSpawner : MonoBehaviour
     {
         // The trail starts where the player will be once the jetpack climb ends: the ascend time
         // multiplied by the jetpack forward speed.
-        _pogoCoinsPosition = _player.position + Vector3.forward *
+        _trailCoinsPosition = _player.position + Vector3.forward *
                                 Game.Instance.MaxJetPackAcsendTime * 
                                 Game.Instance.getRunSpeedFactor() *
                                 Game.Instance.getBaseRunSpeed() *
                                 Game.Instance.JetPackSpeedFactor +
                                 Vector3.up;
-        _pogoCoinsPosition.y = Game.Instance.getJetPackJumpHeight();
+        _trailCoinsPosition.y = Game.Instance.getJetPackJumpHeight();
         _spawnJetPackCoins = true;
-        _jetPackCoinsCount = 0;
+        _trailCoinsCount = 0;
         _jetPackCoinsLane = 0;
         _jetPackCoinsLastLane = 0;
         _coinsCountToChangeLane = 0;
@@ -309,12 +309,12 @@ public class ObjetcSpawner : MonoBehaviour
         {
             _verticalSpeedPogoJump = _verticalSpeedPogoJump - Common.cGravity * 0.5f * _avanceDelta;
         }
-        _pogoCoinsPosition = _pogoCoinsPosition + new Vector3(0, _verticalSpeedPogoJump * _avanceDelta, _forwardSpeed * _avanceDelta);
+        _trailCoinsPosition = _trailCoinsPosition + new Vector3(0, _verticalSpeedPogoJump * _avanceDelta, _forwardSpeed * _avanceDelta);
         // Near the top of the arc (vertical speed below 10) three coins are placed across all
         // lanes; elsewhere one coin follows the player's lane.
         if (_verticalSpeedPogoJump < 10)
         {
-            Vector3 auxPosition = _pogoCoinsPosition;
+            Vector3 auxPosition = _trailCoinsPosition;
             auxPosition.x = 0;
             coin = Game.Instance.getCoinPool().getCoin();
             coin.transform.position = auxPosition + Vector3.left * Common.cLaneWidth;
@@ -329,14 +329,14 @@ public class ObjetcSpawner : MonoBehaviour
         else
         {
             coin = Game.Instance.getCoinPool().getCoin();
-            coin.transform.position = _pogoCoinsPosition;
+            coin.transform.position = _trailCoinsPosition;
             coin.transform.parent = _coins.transform;
         }
 
-        _jetPackCoinsCount++;
+        _trailCoinsCount++;
         // The counter is tested after it is incremented, so 16 steps run (counts 1 to 16) before
         // the trail stops.
-        if (_jetPackCoinsCount > maxCoins)
+        if (_trailCoinsCount > maxCoins)
         {
             _spawnPogoCoins = false;
         }
@@ -345,24 +345,24 @@ public class ObjetcSpawner : MonoBehaviour
     public void setSpawnPogoCoins(Vector3 pPogoPosition)
     {
         _spawnPogoCoins = true;
-        _jetPackCoinsCount = 0;
+        _trailCoinsCount = 0;
         // Launch speed is sqrt(2 * g * h) with g = 30, which reaches the pogo jump height; for
         // example, h = 5 gives sqrt(300) ≈ 17.3.
         _verticalSpeedPogoJump = Mathf.Sqrt(2 * 
                                 Game.Instance.getPogoJumpHeight() * Common.cGravity);
-        _pogoCoinsPosition = pPogoPosition + Vector3.up;
+        _trailCoinsPosition = pPogoPosition + Vector3.up;
         // Snaps x to the nearest lane centre (-3.17, 0 or 3.17); ±1.58 is half the lane width.
-        if (_pogoCoinsPosition.x < -(Common.cLaneWidth / 2))
+        if (_trailCoinsPosition.x < -(Common.cLaneWidth / 2))
         {
-            _pogoCoinsPosition.x = -Common.cLaneWidth;
+            _trailCoinsPosition.x = -Common.cLaneWidth;
         }
-        else if (_pogoCoinsPosition.x > Common.cLaneWidth / 2)
+        else if (_trailCoinsPosition.x > Common.cLaneWidth / 2)
         {
-            _pogoCoinsPosition.x = Common.cLaneWidth;
+            _trailCoinsPosition.x = Common.cLaneWidth;
         }
         else
         {
-            _pogoCoinsPosition.x = 0;
+            _trailCoinsPosition.x = 0;
         }
         _forwardSpeed = Game.Instance.getBaseRunSpeed() * 
                          Game.Instance.getRunSpeedFactor();
