@@ -243,7 +243,7 @@ public class GuardController : MonoBehaviour
         }
     }
 
-    private void movePlayer()
+    private void moveGuard()
         {
             
             movement = Vector3.forward * _forwardSpeed + Vector3.up * _verticalSpeed + Vector3.right * _lateralSpeed;
@@ -298,7 +298,7 @@ public class GuardController : MonoBehaviour
 		UpdateSmoothedMovementDirection();
         Jump();
         ApplyGravity();
-        movePlayer();
+        moveGuard();
 		animate();
     }
 
