@@ -150,7 +150,9 @@ public class Configuration
     /// </summary>
     public bool getShowUnlockGui()
     {
-        return false;
+        bool showUnlockGui = false;
+
+        return showUnlockGui;
     }
 
     

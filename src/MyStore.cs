@@ -289,12 +289,14 @@ public class MyStore : Store
 
    public bool useProduct(string pId)
    {
-       return Take(FindProduct(pId), 1);
+       bool b = Take(FindProduct(pId),1);
+       return b;
    }
 
    public bool useProduct(string pId,int pCant)
    {
-       return Take(FindProduct(pId), pCant);
+       bool b = Take(FindProduct(pId), pCant);
+       return b;
    }
 
    #endregion
